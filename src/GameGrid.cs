@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.Tilemaps;
+
+public class GameGrid : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+        
+    }
+}

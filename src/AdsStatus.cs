@@ -1,0 +1,10 @@
+public enum AdsStatus
+{
+    Loaded,
+    LoadFailed,
+    Presented,
+    Dismissed,
+    Rewarded,
+}
+
+public delegate void AdsCallBack(AdsStatus status);

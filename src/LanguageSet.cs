@@ -1,0 +1,6 @@
+[System.Serializable]
+public class LanguageSet
+{
+    public string key;
+    public string value;
+}

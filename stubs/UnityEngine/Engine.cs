@@ -74,12 +74,12 @@ namespace UnityEngine
                 mouseTarget = null;
             }
 
-            foreach (MonoBehaviour mb in Live().Where(b => !b.started))
+            foreach (MonoBehaviour mb in Live().Where(b => !b.started && Active(b)))
             {
                 mb.started = true;
                 Call(mb, "Start");
             }
-            foreach (MonoBehaviour mb in Live().Where(b => b.started))
+            foreach (MonoBehaviour mb in Live().Where(b => b.started && Active(b)))
             {
                 Call(mb, "Update");
             }
@@ -174,6 +174,12 @@ namespace UnityEngine
                 .Where(mb => mb.awoken && !mb.destroyed).ToList();
         }
 
+        // Checked again at each call, since an earlier script may have destroyed or hidden it.
+        private static bool Active(MonoBehaviour mb)
+        {
+            return mb && mb.gameObject.activeInHierarchy;
+        }
+
         internal static void Created(Component c)
         {
             if (c is MonoBehaviour mb)
@@ -231,7 +237,7 @@ namespace UnityEngine
                 mb.awoken = true;
                 Call(mb, "Awake");
             }
-            if (mb && mb.gameObject.activeInHierarchy)
+            if (Active(mb))
             {
                 Call(mb, "OnEnable");
             }

@@ -49,11 +49,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
-
-        public override string ToString()
-        {
-            return $"({x:0.##}, {y:0.##}, {z:0.##})";
-        }
     }
 
     public struct Vector2Int

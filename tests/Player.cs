@@ -36,11 +36,6 @@ public sealed class Player : IDisposable
         return after.Substring(after.IndexOf("== ")).Split('\n').Select(l => l.TrimEnd()).TakeWhile(l => !l.StartsWith(">")).ToArray();
     }
 
-    public static string Line(string[] screen, string start)
-    {
-        return screen.First(l => l.StartsWith(start));
-    }
-
     public static string[] Board(string[] screen)
     {
         return screen.SkipWhile(l => l != "board:").Skip(1).Take(10).ToArray();

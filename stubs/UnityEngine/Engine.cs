@@ -74,12 +74,13 @@ namespace UnityEngine
                 mouseTarget = null;
             }
 
-            foreach (MonoBehaviour mb in Live().Where(b => !b.started && Active(b)))
+            List<MonoBehaviour> live = Live();
+            foreach (MonoBehaviour mb in live.Where(b => !b.started && Active(b)))
             {
                 mb.started = true;
                 Call(mb, "Start");
             }
-            foreach (MonoBehaviour mb in Live().Where(b => b.started && Active(b)))
+            foreach (MonoBehaviour mb in live.Where(b => b.started && Active(b)))
             {
                 Call(mb, "Update");
             }

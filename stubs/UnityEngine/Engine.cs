@@ -168,9 +168,15 @@ namespace UnityEngine
             WakePending();
         }
 
+        // The objects that the player runs: in a loaded scene and active.
+        internal static IEnumerable<GameObject> InScenes()
+        {
+            return objects.Where(go => go.SceneName != null && go.activeInHierarchy);
+        }
+
         internal static List<MonoBehaviour> Live()
         {
-            return objects.Where(go => go.SceneName != null && go.activeInHierarchy)
+            return InScenes()
                 .SelectMany(go => go.components.OfType<MonoBehaviour>())
                 .Where(mb => mb.awoken && !mb.destroyed).ToList();
         }
@@ -189,7 +195,7 @@ namespace UnityEngine
                 {
                     pending.Add(mb);
                 }
-                else if (mb.gameObject.SceneName != null && mb.gameObject.activeInHierarchy)
+                else if (Active(mb) && mb.gameObject.SceneName != null)
                 {
                     Wake(mb);
                 }
@@ -202,7 +208,7 @@ namespace UnityEngine
             pending.Clear();
             foreach (MonoBehaviour mb in list)
             {
-                if (mb && !mb.awoken && mb.gameObject.SceneName != null && mb.gameObject.activeInHierarchy)
+                if (Active(mb) && !mb.awoken && mb.gameObject.SceneName != null)
                 {
                     Wake(mb);
                 }

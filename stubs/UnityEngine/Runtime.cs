@@ -122,8 +122,7 @@ namespace UnityEngine
     {
         public float orthographicSize = 5;
 
-        public static Camera main => Engine.objects.Where(go => go.SceneName != null && go.activeInHierarchy)
-            .Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c);
+        public static Camera main => Engine.InScenes().Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c);
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
@@ -174,7 +173,7 @@ namespace UnityEngine
         // transform, holds the point.
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
-            foreach (GameObject go in Engine.objects.Where(g => g.SceneName != null && g.activeInHierarchy))
+            foreach (GameObject go in Engine.InScenes())
             {
                 foreach (BoxCollider2D box in go.components.OfType<BoxCollider2D>())
                 {

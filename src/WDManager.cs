@@ -101,11 +101,13 @@ public class WDManager : AdsProviderBase
     public override void ShowRewardVideo(AdsCallBack cb)
     {
         base.ShowRewardVideo(cb);
+        currentActivity.Call("showRewardVideo", config.rewardVideoId);
     }
 
     public override void ShowBanner(AdsCallBack cb)
     {
         base.ShowBanner(cb);
+        currentActivity.Call("showBanner", config.bannerId);
     }
 
     public override void HideBanner()

@@ -54,9 +54,7 @@ public class ShapeRegion : MonoBehaviour
                     trans.localScale = Vector3.zero;
                     trans.DOScale(shapeRegionConfig.shapeScale, 0.4f).SetEase(Ease.OutBounce);
 
-                    // The slot index passed is the loop position i, while position uses
-                    // shapeSlotIndex; the two can differ when null entries are skipped.
-                    shape.Init(Camera.main, i, shapeRegionConfig.positions[slotData.shapeSlotIndex], shapeRegionConfig.shapeScale, slotData.color);
+                    shape.Init(Camera.main, slotData.shapeSlotIndex, shapeRegionConfig.positions[slotData.shapeSlotIndex], shapeRegionConfig.shapeScale, slotData.color);
                     shapes.Add(shape);
                 }
             }

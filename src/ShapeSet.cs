@@ -39,6 +39,8 @@ public class ShapeSet : ScriptableObject
 
     public Shape GetChosenShape(int index)
     {
-        return shapeFactories[index].Get<Shape>();
+        Shape shape = shapeFactories[index].Get<Shape>();
+        shape.factoryId = index;
+        return shape;
     }
 }

@@ -59,7 +59,10 @@ public class ScoreData : BaseSaveData
 
     public void SetHighScore()
     {
-        highScore = currentScore;
+        if (currentScore > highScore)
+        {
+            highScore = currentScore;
+        }
     }
 }
 

@@ -22,7 +22,7 @@ public class JobTests
         Assert.Contains("[analytics] session started", beforeMenu);
         Assert.Contains("== Game ==", steps[1]);
         Assert.Equal(emptyBoard, Player.Board(steps[1]));
-        Assert.DoesNotContain("empty", Enumerable.Range(0, 3).Select(slot => Player.Slot(steps[1], slot)));
+        Assert.DoesNotContain("empty", Player.Slots(steps[1]));
     }
 
     [Fact]
@@ -80,9 +80,9 @@ public class JobTests
             string[] steps = player.Play("tap play");
             Assert.Equal(rows, Player.Board(steps[1]));
             Assert.Contains("score: 12  stars: 3", steps[1]);
-            Assert.Equal("empty", Player.Slot(steps[1], 0));
-            Assert.Matches("^[R*]{2}/[R*]{2}$", Player.Slot(steps[1], 1));
-            Assert.Matches("^[R*]{3}$", Player.Slot(steps[1], 2));
+            Assert.Equal("empty", Player.Slots(steps[1])[0]);
+            Assert.Matches("^[R*]{2}/[R*]{2}$", Player.Slots(steps[1])[1]);
+            Assert.Matches("^[R*]{3}$", Player.Slots(steps[1])[2]);
         }
     }
 
@@ -94,12 +94,12 @@ public class JobTests
         string[] filled = emptyBoard.Take(8).Concat(new[] { ".RR.......", ".........." }).ToArray();
         Assert.Equal(filled, Player.Board(steps[2]));
         Assert.Contains("score: 2 ", steps[2]);
-        Assert.Equal("empty", Player.Slot(steps[2], 0));
+        Assert.Equal("empty", Player.Slots(steps[2])[0]);
         foreach (string missed in steps.Skip(3))
         {
             Assert.Equal(filled, Player.Board(missed));
             Assert.Contains("score: 2 ", missed);
-            Assert.Equal("CC/CC", Player.Slot(missed, 1));
+            Assert.Equal("CC/CC", Player.Slots(missed)[1]);
         }
     }
 
@@ -110,7 +110,7 @@ public class JobTests
         string[] rows = new[] { "BBBBBBBBB.", ".BBBB*BBBB" }.Concat(Enumerable.Repeat("B.........", 8)).ToArray();
         player.SaveBoard(rows, 0, 2, 4);
         string[] steps = player.Play("tap play;drag 0 9 9;drag 1 0 8;wait 1", seed: 2);
-        Assert.Equal("R/R", Player.Slot(steps[1], 1));
+        Assert.Equal("R/R", Player.Slots(steps[1])[1]);
         Assert.Contains("score: 11  stars: 0", steps[2]);
         Assert.Equal(emptyBoard, Player.Board(steps[3]));
         Assert.Contains("score: 53  stars: 1", steps[4]);
@@ -121,8 +121,8 @@ public class JobTests
     {
         using Player player = new Player();
         string[] steps = player.Play("tap play;drag 0 0 0;drag 1 0 2;drag 2 0 5");
-        Assert.Equal(new[] { "empty", "empty" }, new[] { Player.Slot(steps[3], 0), Player.Slot(steps[3], 1) });
-        Assert.DoesNotContain("empty", Enumerable.Range(0, 3).Select(slot => Player.Slot(steps[4], slot)));
+        Assert.Equal(new[] { "empty", "empty" }, Player.Slots(steps[3]).Take(2));
+        Assert.DoesNotContain("empty", Player.Slots(steps[4]));
     }
 
     [Fact]
@@ -156,7 +156,7 @@ public class JobTests
         Assert.Contains("[ads] showInterstitial restart-1", steps[6]);
         Assert.Contains("score: 0 ", steps[6]);
         Assert.Equal(emptyBoard, Player.Board(steps[6]));
-        Assert.DoesNotContain("empty", Enumerable.Range(0, 3).Select(slot => Player.Slot(steps[6], slot)));
+        Assert.DoesNotContain("empty", Player.Slots(steps[6]));
         Assert.Contains("[ads] showInterstitial menu-1", steps[8]);
         Assert.Contains("== Menu ==", steps[8]);
     }
@@ -166,13 +166,12 @@ public class JobTests
     {
         using Player player = new Player();
         string[] steps = player.Play("tap play;tap refresh;tap refresh;tap video;tap refresh");
-        string[] Shapes(string step) => Enumerable.Range(0, 3).Select(slot => Player.Slot(step, slot)).ToArray();
         Assert.Contains("stars: 0  refresh price: 0", steps[1]);
-        Assert.NotEqual(Shapes(steps[1]), Shapes(steps[2]));
+        Assert.NotEqual(Player.Slots(steps[1]), Player.Slots(steps[2]));
         Assert.Contains("stars: 0  refresh price: 2", steps[2]);
-        Assert.Equal(Shapes(steps[2]), Shapes(steps[3]));
+        Assert.Equal(Player.Slots(steps[2]), Player.Slots(steps[3]));
         Assert.Contains("stars: 0  refresh price: 2", steps[3]);
-        Assert.NotEqual(Shapes(steps[4]), Shapes(steps[5]));
+        Assert.NotEqual(Player.Slots(steps[4]), Player.Slots(steps[5]));
         Assert.Contains("stars: 8  refresh price: 6", steps[5]);
     }
 
@@ -181,13 +180,13 @@ public class JobTests
     {
         using Player player = new Player();
         string[] before = player.Play("tap play;drag 0 0 0");
-        Assert.Equal("CC/CC", Player.Slot(before[2], 1));
+        Assert.Equal("CC/CC", Player.Slots(before[2])[1]);
         string[] after = player.Play("tap play");
         Assert.Equal(Player.Board(before[2]), Player.Board(after[1]));
         Assert.Contains("score: 2 ", after[1]);
-        Assert.Equal("empty", Player.Slot(after[1], 0));
-        Assert.Equal("CC/CC", Player.Slot(after[1], 1));
-        Assert.Matches("^[P*]{2}$", Player.Slot(after[1], 2));
+        Assert.Equal("empty", Player.Slots(after[1])[0]);
+        Assert.Equal("CC/CC", Player.Slots(after[1])[1]);
+        Assert.Matches("^[P*]{2}$", Player.Slots(after[1])[2]);
     }
 
     [Fact]

@@ -72,11 +72,14 @@ public sealed class Player : IDisposable
         return Lines(step).SkipWhile(l => l != "board:").Skip(1).Take(10).ToArray();
     }
 
-    // The shape drawn in a slot, its rows joined by '/', or "empty".
-    public static string Slot(string step, int slot)
+    // The shape drawn in each slot, its rows joined by '/', or "empty".
+    public static string[] Slots(string step)
     {
-        string[] lines = Lines(step).SkipWhile(l => !l.StartsWith("slot " + slot + ":")).ToArray();
-        return lines[0].EndsWith("empty") ? "empty" : string.Join("/", lines.Skip(1).TakeWhile(l => !l.StartsWith("slot ") && !l.StartsWith("camera")));
+        return Enumerable.Range(0, 3).Select(slot =>
+        {
+            string[] lines = Lines(step).SkipWhile(l => !l.StartsWith("slot " + slot + ":")).ToArray();
+            return lines[0].EndsWith("empty") ? "empty" : string.Join("/", lines.Skip(1).TakeWhile(l => !l.StartsWith("slot ") && !l.StartsWith("camera")));
+        }).ToArray();
     }
 
     private static string[] Lines(string step)

@@ -80,9 +80,10 @@ public class JobTests
             string[] steps = player.Play("tap play");
             Assert.Equal(rows, Player.Board(steps[1]));
             Assert.Contains("score: 12  stars: 3", steps[1]);
-            Assert.Equal("empty", Player.Slots(steps[1])[0]);
-            Assert.Matches("^[R*]{2}/[R*]{2}$", Player.Slots(steps[1])[1]);
-            Assert.Matches("^[R*]{3}$", Player.Slots(steps[1])[2]);
+            string[] slots = Player.Slots(steps[1]);
+            Assert.Equal("empty", slots[0]);
+            Assert.Matches("^[R*]{2}/[R*]{2}$", slots[1]);
+            Assert.Matches("^[R*]{3}$", slots[2]);
         }
     }
 
@@ -184,9 +185,10 @@ public class JobTests
         string[] after = player.Play("tap play");
         Assert.Equal(Player.Board(before[2]), Player.Board(after[1]));
         Assert.Contains("score: 2 ", after[1]);
-        Assert.Equal("empty", Player.Slots(after[1])[0]);
-        Assert.Equal("CC/CC", Player.Slots(after[1])[1]);
-        Assert.Matches("^[P*]{2}$", Player.Slots(after[1])[2]);
+        string[] slots = Player.Slots(after[1]);
+        Assert.Equal("empty", slots[0]);
+        Assert.Equal("CC/CC", slots[1]);
+        Assert.Matches("^[P*]{2}$", slots[2]);
     }
 
     [Fact]

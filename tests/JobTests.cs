@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using UnityBox.Factory;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // One test a job of the game, run through the start program as a user runs it.
@@ -232,5 +233,12 @@ public class JobTests
         Assert.Same(second, factory.Get<Star>());
         Assert.Same(first, factory.Get<Star>());
         Assert.NotSame(first, factory.Get<Star>());
+
+        // A reclaimed item goes with its scene; the pool then hands out a live one.
+        first.Recycle();
+        Engine.AddScene("Menu", () => { });
+        SceneManager.LoadScene("Menu");
+        Engine.RunFrame();
+        Assert.True(factory.Get<Star>());
     }
 }

@@ -33,6 +33,11 @@ namespace UnityBox.Factory
         public T Get<T>() where T : Item
         {
             Item item;
+            // Items destroyed with their scene after they were reclaimed are dropped first.
+            while (pool.Count > 0 && !pool.Peek())
+            {
+                pool.Dequeue();
+            }
             // When the pool is empty, a new instance is made, with no cap on the total.
             if (pool.Count == 0)
             {

@@ -12,7 +12,7 @@ public class LanguageInfo : ScriptableObject, ISerializationCallbackReceiver
         dic = new Dictionary<string, string>();
         foreach (var item in infos)
         {
-            dic.Add(item.key, item.value);
+            dic[item.key] = item.value;
         }
     }
 
@@ -21,7 +21,7 @@ public class LanguageInfo : ScriptableObject, ISerializationCallbackReceiver
         dic = new Dictionary<string, string>();
         foreach (var item in infos)
         {
-            dic.Add(item.key, item.value);
+            dic[item.key] = item.value;
         }
     }
 }

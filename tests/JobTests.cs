@@ -214,7 +214,8 @@ public class JobTests
     public void LanguageInfoBuildsItsDictionaryAfterLoad()
     {
         LanguageInfo info = ScriptableObject.CreateInstance<LanguageInfo>();
-        info.infos = new List<LanguageSet> { new LanguageSet { key = "play", value = "Play" }, new LanguageSet { key = "best", value = "Best" } };
+        info.infos = new List<LanguageSet> { new LanguageSet { key = "play", value = "Play" }, new LanguageSet { key = "best", value = "Best" },
+            new LanguageSet { key = "best", value = "Best" } }; // the inspector's copy of the last entry
         info.OnAfterDeserialize();
         Assert.Equal("Best", info.dic["best"]);
         Assert.Equal(2, info.dic.Count);

@@ -49,6 +49,8 @@ public class AdsManager : MonoBehaviour
         else
         {
             LoadInterstitial(null, index);
+            // Nothing is shown, so the caller hears at once that the ad is out of the way.
+            cb?.Invoke(AdsStatus.Dismissed);
         }
     }
 

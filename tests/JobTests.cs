@@ -164,6 +164,20 @@ public class JobTests
     }
 
     [Fact]
+    public void InterstitialNotLoadedYetCallsBackDismissed()
+    {
+        AdsConfig config = ScriptableObject.CreateInstance<AdsConfig>();
+        config.interstitialIds = new[] { "pause-1" };
+        GameObject ads = new GameObject("AdsManager", typeof(WDManager), typeof(AdsManager));
+        typeof(AdsProviderBase).GetField("config", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ads.GetComponent<WDManager>(), config);
+        typeof(AdsManager).GetField("provider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ads.GetComponent<AdsManager>(), ads.GetComponent<WDManager>());
+        AdsManager.Init();
+        List<AdsStatus> heard = new List<AdsStatus>();
+        AdsManager.ShowInterstitial(heard.Add, 0);
+        Assert.Equal(new[] { AdsStatus.Dismissed }, heard);
+    }
+
+    [Fact]
     public void RefreshIsFreeFirstThenCostsStarsAndNeedsEnough()
     {
         using Player player = new Player();

@@ -9,6 +9,6 @@ public class Star : Item
     public override void Recycle()
     {
         base.Recycle();
-        transform.SetParent(transform.root);
+        transform.SetParent(null);
     }
 }

@@ -14,13 +14,18 @@ public class TDManager : MonoBehaviour
         TalkingDataPlugin.SessionStoped();
     }
     /// <summary>
-    /// Sessions end on pause as well as quit, so backgrounded time is not counted.
+    /// Sessions end on pause as well as quit and start again on resume, so backgrounded time is
+    /// not counted.
     /// </summary>
     private void OnApplicationPause(bool pauseStatus)
     {
         if (pauseStatus)
         {
             TalkingDataPlugin.SessionStoped();
+        }
+        else
+        {
+            TalkingDataPlugin.SessionStarted("YOUR_TALKINGDATA_APP_ID", "test");
         }
     }
 }

@@ -207,12 +207,12 @@ public class JobTests
     }
 
     [Fact]
-    public void AnalyticsSessionStopsOnBackgroundAndQuit()
+    public void AnalyticsSessionStopsOnBackgroundStartsAgainOnForegroundAndStopsOnQuit()
     {
         using Player player = new Player();
         string[] steps = player.Play("background;foreground;quit");
         Assert.Contains("[analytics] session stopped", steps[1]);
-        Assert.DoesNotContain("[analytics]", steps[2]);
+        Assert.Contains("[analytics] session started", steps[2]);
         Assert.Contains("[analytics] session stopped", steps[3]);
     }
 

@@ -169,8 +169,9 @@ public class JobTests
         AdsConfig config = ScriptableObject.CreateInstance<AdsConfig>();
         config.interstitialIds = new[] { "pause-1" };
         GameObject ads = new GameObject("AdsManager", typeof(WDManager), typeof(AdsManager));
-        typeof(AdsProviderBase).GetField("config", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ads.GetComponent<WDManager>(), config);
-        typeof(AdsManager).GetField("provider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ads.GetComponent<AdsManager>(), ads.GetComponent<WDManager>());
+        WDManager provider = ads.GetComponent<WDManager>();
+        typeof(AdsProviderBase).GetField("config", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(provider, config);
+        typeof(AdsManager).GetField("provider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ads.GetComponent<AdsManager>(), provider);
         AdsManager.Init();
         List<AdsStatus> heard = new List<AdsStatus>();
         AdsManager.ShowInterstitial(heard.Add, 0);

@@ -30,9 +30,6 @@ public class HyperTextMeshPro : MonoBehaviour, IPointerClickHandler
         // 如果被激活的link不为-1
         if (linkIndex != -1)
         {
-            // 通过linkIndex获取到linkInfo
-            TMP_LinkInfo linkInfo = pTextMeshPro.textInfo.linkInfo[linkIndex];
- 
             Debug.Log(links[linkIndex]);
  
             // 打开对应超链接

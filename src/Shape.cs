@@ -47,8 +47,6 @@ public class Shape : Item
         //记录对应槽位
         index = slotIndex;
 
-        var trans = transform;
-
         originalPos = position;
         //设置scale大小
         originalScale = scale;

@@ -25,9 +25,8 @@ public class PolicyManager : MonoBehaviour
         else
         {
             _instance = this;
-            GameObject parent = gameObject;
-            parent.SetActive(false);
-            DontDestroyOnLoad(parent);
+            gameObject.SetActive(false);
+            DontDestroyOnLoad(gameObject);
         }
     }
 
@@ -42,9 +41,7 @@ public class PolicyManager : MonoBehaviour
         agreeFlag = true;
         PlayerPrefs.SetInt(M_AGREE_KEY, 1);
         gameObject.SetActive(false);
-        GameObject parent = gameObject;
-        parent.SetActive(false);
-        Destroy(parent);
+        Destroy(gameObject);
     }
 
     public void ButtonDisagreeClick()
